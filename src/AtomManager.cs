@@ -351,12 +351,13 @@ public class AtomManager : MonoBehaviour {
                     switch (atom.GetAtomType())
                     {
                         case Atom.AtomType.START:
-                            // A start card after an end card closes the group, but the starters
-                            // and enders lists are never cleared, so earlier cards are scored
-                            // again in later groups.
+                            // A start card after an end card closes the group; its lists are
+                            // then cleared, so each group scores only its own cards.
                             if (possibleChangeOfStarts == true)
                             {
                                 score += ComputeScoreForAtoms(starters, enders);
+                                starters.Clear();
+                                enders.Clear();
                                 possibleChangeOfStarts = false;
                             }
                             starters.Add(atom);

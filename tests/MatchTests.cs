@@ -151,11 +151,11 @@ public class MatchTests : Play
     {
         Begin();
         int a = Turn, b = 1 - a;
-        string playback = Round(a, START, END);
-        Assert.Equal(2, Count(playback, "♪ word"));
-        Assert.Contains(game.UISentences[a].transform.parent.name + "/PointsPrefab(Clone): \"5\"", playback);
-        Assert.Equal(15, game.CurrentPlayerHP[b]);
-        Assert.Equal(0.75f, game.HPBars[b].transform.localScale.x);
+        string playback = Round(a, START, END, CONNECTOR, START, END);
+        Assert.Equal(5, Count(playback, "♪ word"));
+        Assert.Contains(game.UISentences[a].transform.parent.name + "/PointsPrefab(Clone): \"10\"", playback);
+        Assert.Equal(10, game.CurrentPlayerHP[b]);
+        Assert.Equal(0.5f, game.HPBars[b].transform.localScale.x);
         Assert.Equal(20, game.CurrentPlayerHP[a]);
         Assert.Equal(b, Turn);
         Assert.All(Tiles, t => Assert.True(t.activeSelf));

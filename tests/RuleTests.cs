@@ -76,4 +76,28 @@ public class RuleTests : Play
         atoms.OnTurnEnd(true);
         Assert.Equal(sentence, atoms.GetCurrentStringForPlayer(0));
     }
+
+    float Score(params string[] cards)
+    {
+        Say(cards);
+        return atoms.ComputeCurrentRoundScoreForPlayer(0);
+    }
+
+    [Fact]
+    public void ASentenceScoresEachGroupFromTheTable()
+    {
+        atoms.ScoreLookupTable["You"]["sleeps"] = 7;
+        Assert.Equal(7, Score("You", "sleeps"));
+        // Several pairs in a group: the highest in full, the others half.
+        atoms.ScoreLookupTable["The parrot"]["sleeps"] = 6;
+        atoms.ScoreLookupTable["My brother"]["sleeps"] = 4;
+        Assert.Equal(8, Score("The parrot", "and", "My brother", "sleeps"));
+        // Groups score apart, and a finisher adds its score to the last one.
+        Assert.Equal(10, Score("The shopkeeper", "is dead", "but", "My brother", "complains"));
+        Assert.Equal(13, Score("The shopkeeper", "is dead", "but", "My brother", "complains", "no doubt"));
+        // A half rounds up: 5 + 2.5.
+        Assert.Equal(8, Score("The shopkeeper", "and", "My brother", "is dead"));
+        Assert.Equal(0, Score("You", "sleeps", "and"));
+        Assert.Equal(0, Score());
+    }
 }
