@@ -129,7 +129,7 @@ namespace UnityEngine
         static string Describe(GameObject obj, string path, bool ui)
         {
             List<string> parts = new List<string>();
-            bool drawn = obj.transform.localScale.x != 1;
+            bool drawn = false;
             foreach (Component component in obj.components)
             {
                 switch (component)
