@@ -54,6 +54,9 @@ public static class Program
             case "click":
                 Host.Click();
                 break;
+            case "press" when Under(canvas).Any(t => t.name == "SplashScreen" && t.gameObject.activeInHierarchy):
+                // The match's splash screen is drawn over the whole canvas: a press lands on it.
+                break;
             case "press":
                 foreach (Button button in Under(canvas).Select(t => t.GetComponent<Button>()).Where(b => b != null).ToList())
                 {

@@ -21,6 +21,9 @@ public class MatchTests : Play
     [Fact]
     public void SplashIntroAndTutorialLeadIntoTheMatch()
     {
+        string covered = Run("press cloud0", "press left0", "press lefttea", "press continue");
+        Assert.DoesNotContain("error", covered);
+        Assert.DoesNotContain("Pass", covered);
         string intro = Run("click") + string.Join("\n", Enumerable.Range(0, 200).Select(_ => Run("wait 0.05")));
 
         Assert.False(game.SplashScreen.gameObject.activeSelf);
