@@ -33,7 +33,8 @@ public class AtomEditor : MonoBehaviour {
         }
 
         // Selects the first start card on open; this needs at least one entry in StartObjects.
-        OnLeftClick(Atoms.StartObjects[0].GetComponent<Atom>(), LeftPanel.transform.GetChild(0).gameObject );
+        // The destroyed rows stay children until the end of the frame, so the new rows are the last.
+        OnLeftClick(Atoms.StartObjects[0].GetComponent<Atom>(), LeftPanel.transform.GetChild(LeftPanel.transform.childCount - Atoms.StartObjects.Length).gameObject );
     }
 	
 	// Update is called once per frame

@@ -552,9 +552,9 @@ public class AtomManager : MonoBehaviour {
             foreach (KeyValuePair<string,float> innerDictionary in outerDictionary.Value )
             {
                 writer.WriteLine(innerDictionary.Key);
-                // The value is written with the current culture's number format; Load parses it
+                // The value is written with the invariant culture's number format; Load parses it
                 // with the same culture.
-                writer.WriteLine(innerDictionary.Value);
+                writer.WriteLine(innerDictionary.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         
@@ -607,7 +607,7 @@ public class AtomManager : MonoBehaviour {
                     }
                     else
                     {
-                        float val = float.Parse(line);
+                        float val = float.Parse(line, System.Globalization.CultureInfo.InvariantCulture);
                         temp.Add(temp2, val);
                         temp2 = null;
                     }

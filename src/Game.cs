@@ -761,7 +761,9 @@ public class Game : MonoBehaviour {
                     PointsObject.SetActive(true);
                     Audio.PlayOneShot(PointsShowClip);
                     Phase++;
+                    TimeSincePhaseChange = 0;
                     HPHelper = 3;
+                    WasHpSound = false;
                 }
                 break;
             case 302:

@@ -79,7 +79,7 @@ public class MatchTests : Play
         Assert.Contains("♪ wrong", wrong);
         Run("wait 1.1");
         Assert.Equal("3", game.UISentences[a].transform.parent.GetChild(1).GetComponent<Text>().text);
-        Run("wait 3");
+        Run("wait 4");
         Assert.Equal(17, game.CurrentPlayerHP[a]);
         Assert.Equal(0.85f, game.HPBars[a].transform.localScale.x, 3);
         Assert.False(end.activeSelf);
@@ -133,7 +133,7 @@ public class MatchTests : Play
         GameObject[] hand = a == 0 ? game.LeftHandButtons : game.RightHandButtons;
         SpriteRenderer cup = a == 0 ? game.LeftCupRenderer : game.RightCupRenderer;
         Press(hand[0]);
-        Run("wait 4.5", "press " + Side[b] + "pass");
+        Run("wait 5", "press " + Side[b] + "pass");
         Assert.False(hand[0].activeSelf);
 
         Run("press " + Side[a] + "tea");
