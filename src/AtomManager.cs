@@ -259,14 +259,14 @@ public class AtomManager : MonoBehaviour {
             to.Add(val);
         }
 
-        List<Atom> temp = new List<Atom>();
+        List<Atom> shuffled = new List<Atom>();
         for (int i = 0; i < countCopy; i++)
         {
-            temp.Add(CurrentCloud[to[i]]);
+            shuffled.Add(CurrentCloud[to[i]]);
         }
 
         CurrentCloud.Clear();
-        CurrentCloud.AddRange(temp.GetRange(0, temp.Count));
+        CurrentCloud.AddRange(shuffled.GetRange(0, shuffled.Count));
     }
 
     public void OnRoundEnd()
@@ -299,29 +299,29 @@ public class AtomManager : MonoBehaviour {
         // highest.
         float max = 0;
         int indexOfMax = 0;
-        List<float> temp = new List<float>();
+        List<float> pairScores = new List<float>();
         foreach (Atom start in starters)
         {
             foreach (Atom end in enders)
             {
                 float cur = ScoreLookupTable[start.name][end.name];
-                temp.Add(cur);
+                pairScores.Add(cur);
                 if (cur > max)
                 {
                     max = cur;
-                    indexOfMax = temp.Count - 1;
+                    indexOfMax = pairScores.Count - 1;
                 }
             }
         }
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < pairScores.Count; i++)
         {
             if (i == indexOfMax)
             {
-                score += temp[i];
+                score += pairScores[i];
             }
             else
             {
-                score += temp[i] / 2.0f;
+                score += pairScores[i] / 2.0f;
             }
         }
 
@@ -545,16 +545,16 @@ public class AtomManager : MonoBehaviour {
         FileStream file = new FileStream(fileName, FileMode.Create);
         StreamWriter writer = new StreamWriter(file);
 
-        foreach (KeyValuePair<string, Dictionary<string, float>> outerDictionary in ScoreLookupTable)
+        foreach (KeyValuePair<string, Dictionary<string, float>> start in ScoreLookupTable)
         {
             writer.WriteLine("x");
-            writer.WriteLine(outerDictionary.Key);
-            foreach (KeyValuePair<string,float> innerDictionary in outerDictionary.Value )
+            writer.WriteLine(start.Key);
+            foreach (KeyValuePair<string,float> end in start.Value )
             {
-                writer.WriteLine(innerDictionary.Key);
+                writer.WriteLine(end.Key);
                 // The value is written with the invariant culture's number format; Load parses it
                 // with the same culture.
-                writer.WriteLine(innerDictionary.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                writer.WriteLine(end.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         
@@ -585,31 +585,31 @@ public class AtomManager : MonoBehaviour {
         if (file.CanRead)
         {
             StreamReader reader = new StreamReader(file);
-            Dictionary<string, float> temp = null;
-            string temp2 = null;
+            Dictionary<string, float> endScores = null;
+            string endName = null;
 
             while (reader.Peek() >=0 )
             {
                 string line = reader.ReadLine();
                 if (line =="x")
                 {
-                    temp = new Dictionary<string, float>();
+                    endScores = new Dictionary<string, float>();
                     line = reader.ReadLine();
                     // A duplicate start name in the file makes Add throw.
-                    ScoreLookupTable.Add(line, temp);
+                    ScoreLookupTable.Add(line, endScores);
                 }
                 else
                 {
                     // Lines that are not "x" alternate between an end-card name and its value.
-                    if (temp2 == null)
+                    if (endName == null)
                     {
-                        temp2 = line;
+                        endName = line;
                     }
                     else
                     {
                         float val = float.Parse(line, System.Globalization.CultureInfo.InvariantCulture);
-                        temp.Add(temp2, val);
-                        temp2 = null;
+                        endScores.Add(endName, val);
+                        endName = null;
                     }
                 }
             }
@@ -633,13 +633,13 @@ public class AtomManager : MonoBehaviour {
             {
                 ScoreLookupTable.Add(start.name, new Dictionary<string, float>());
             }
-            Dictionary<string, float> temp = ScoreLookupTable[start.name];
+            Dictionary<string, float> endScores = ScoreLookupTable[start.name];
 
             foreach (GameObject end in EndObjects)
             {
-                if (temp.ContainsKey(end.name) == false)
+                if (endScores.ContainsKey(end.name) == false)
                 {
-                    temp.Add(end.name, 5);
+                    endScores.Add(end.name, 5);
                 }
             }
         }
