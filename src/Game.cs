@@ -842,16 +842,16 @@ public class Game : MonoBehaviour {
         if (Phase != 0)
             return;
         //Similar code in the other methods...
-        Atom A = LeftHandButtons[index].GetComponent<AtomHolder>().Atom;
+        Atom chosenAtom = LeftHandButtons[index].GetComponent<AtomHolder>().Atom;
         // A FORCED_PASS still places the tile, but it also marks this player as passed for the
         // rest of the round.
-        AtomManager.AtomChoiceResult R = Atoms.OnAtomChoosing(A);
+        AtomManager.AtomChoiceResult result = Atoms.OnAtomChoosing(chosenAtom);
         //He only passes here
-        if (R == AtomManager.AtomChoiceResult.FORCED_PASS)
+        if (result == AtomManager.AtomChoiceResult.FORCED_PASS)
             Passes[CurrentPlayerIndex] = true;
         // FAIL leaves the tile in place. It is hidden at the end of phase 302, once the penalty is
         // done.
-        if(R == AtomManager.AtomChoiceResult.FAIL) {
+        if(result == AtomManager.AtomChoiceResult.FAIL) {
             //Label button red, subtract 3 HP
             TimeSincePhaseChange = 0;
             Phase = 300;
@@ -861,7 +861,7 @@ public class Game : MonoBehaviour {
         LeftHandButtons[index].SetActive(false);
         Atoms.OnTurnEnd(false);
         // Playing a connector gives the same player another turn.
-        NextTurn(A.GetAtomType() == Atom.AtomType.CONNECTOR);
+        NextTurn(chosenAtom.GetAtomType() == Atom.AtomType.CONNECTOR);
     }
 
     public void OnRightHandButton(int index) {
@@ -871,12 +871,12 @@ public class Game : MonoBehaviour {
         if (Phase != 0)
             return;
         //Similar code in the other methods...
-        Atom A = RightHandButtons[index].GetComponent<AtomHolder>().Atom;
-        AtomManager.AtomChoiceResult R = Atoms.OnAtomChoosing(A);
+        Atom chosenAtom = RightHandButtons[index].GetComponent<AtomHolder>().Atom;
+        AtomManager.AtomChoiceResult result = Atoms.OnAtomChoosing(chosenAtom);
         //He only passes here
-        if (R == AtomManager.AtomChoiceResult.FORCED_PASS)
+        if (result == AtomManager.AtomChoiceResult.FORCED_PASS)
             Passes[CurrentPlayerIndex] = true;
-        if (R == AtomManager.AtomChoiceResult.FAIL) {
+        if (result == AtomManager.AtomChoiceResult.FAIL) {
             //Label button red, subtract 3 HP
             TimeSincePhaseChange = 0;
             Phase = 300;
@@ -885,7 +885,7 @@ public class Game : MonoBehaviour {
         }
         RightHandButtons[index].SetActive(false);
         Atoms.OnTurnEnd(false);
-        NextTurn(A.GetAtomType() == Atom.AtomType.CONNECTOR);
+        NextTurn(chosenAtom.GetAtomType() == Atom.AtomType.CONNECTOR);
     }
 
 
@@ -897,12 +897,12 @@ public class Game : MonoBehaviour {
         if (Phase != 0)
             return;
         //Similar code in the other methods...
-        Atom A = CloudButtons[index].GetComponent<AtomHolder>().Atom;
-        AtomManager.AtomChoiceResult R = Atoms.OnAtomChoosing(A);
+        Atom chosenAtom = CloudButtons[index].GetComponent<AtomHolder>().Atom;
+        AtomManager.AtomChoiceResult result = Atoms.OnAtomChoosing(chosenAtom);
         //He only passes here
-        if (R == AtomManager.AtomChoiceResult.FORCED_PASS)
+        if (result == AtomManager.AtomChoiceResult.FORCED_PASS)
             Passes[CurrentPlayerIndex] = true;
-        if (R == AtomManager.AtomChoiceResult.FAIL) {
+        if (result == AtomManager.AtomChoiceResult.FAIL) {
             //Label button red, subtract 3 HP
             TimeSincePhaseChange = 0;
             Phase = 300;
@@ -911,7 +911,7 @@ public class Game : MonoBehaviour {
         }
         CloudButtons[index].SetActive(false);
         Atoms.OnTurnEnd(false);
-        NextTurn(A.GetAtomType() == Atom.AtomType.CONNECTOR);
+        NextTurn(chosenAtom.GetAtomType() == Atom.AtomType.CONNECTOR);
     }
 
     //For in-battle refreshes, also, show false hides the buttons
