@@ -134,7 +134,7 @@ public class AtomManager : MonoBehaviour {
             list.Add(Atom.AtomType.START);
         }
         // Refills the draw pile from the full multiplied pool; OnRoundEnd empties it again.
-        ThisRoundUnusedAtoms.AddRange(AllAtomsMultiplied.GetRange(0, AllAtomsMultiplied.Count));
+        ThisRoundUnusedAtoms.AddRange(AllAtomsMultiplied);
         GenerateRandomHand(0,2);
         GenerateRandomHand(1,2);
         GenerateRandomCloud(2,2,1,7);
@@ -266,7 +266,7 @@ public class AtomManager : MonoBehaviour {
         }
 
         CurrentCloud.Clear();
-        CurrentCloud.AddRange(shuffled.GetRange(0, shuffled.Count));
+        CurrentCloud.AddRange(shuffled);
     }
 
     public void OnRoundEnd()
@@ -607,8 +607,7 @@ public class AtomManager : MonoBehaviour {
                     }
                     else
                     {
-                        float val = float.Parse(line, System.Globalization.CultureInfo.InvariantCulture);
-                        endScores.Add(endName, val);
+                        endScores.Add(endName, float.Parse(line, System.Globalization.CultureInfo.InvariantCulture));
                         endName = null;
                     }
                 }

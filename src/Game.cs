@@ -361,9 +361,8 @@ public class Game : MonoBehaviour {
                         TimeSincePhaseChange = 0;
                         Phase++;
                         HPHelper = Atoms.ComputeCurrentRoundScoreForPlayer(CPIndex);
-                        string HPString = HPHelper.ToString();
                         PointsObject = Instantiate(PointsPrefab);
-                        PointsObject.GetComponent<Text>().text = HPString;
+                        PointsObject.GetComponent<Text>().text = HPHelper.ToString();
                         // Parenting under the speaker's sentence panel keeps the number on the
                         // same canvas. This is why scale and position are set afterward.
                         PointsObject.transform.parent = UISentences[CPIndex].transform.parent;
@@ -484,11 +483,10 @@ public class Game : MonoBehaviour {
                     // taken.
                     if (AudioClipIndex >= Atoms.CurrentSentences[OPIndex].Count) {
                         HPHelper = Atoms.ComputeCurrentRoundScoreForPlayer(OPIndex);
-                        string HPString = HPHelper.ToString();
                         TimeSincePhaseChange = 0;
                         Phase++;
                         PointsObject = Instantiate(PointsPrefab);
-                        PointsObject.GetComponent<Text>().text = HPString;
+                        PointsObject.GetComponent<Text>().text = HPHelper.ToString();
                         PointsObject.transform.parent = UISentences[OPIndex].transform.parent;
                         // Starts at scale 2 rather than the 0.5 used in phase 2. The grow
                         // animation overwrites it from the next frame.
